@@ -29,7 +29,7 @@ public class SendPacket : Singleton<SendPacket> {
 		if(function != null && !ReceiveFunctionList.ContainsKey("SysteminfoReq")){
 			ReceiveFunctionList.Add("SysteminfoReq", function);
 		}
-		SNetwork.Protocol.request_systeminfo_from_user sendMsg = new SNetwork.Protocol.request_systeminfo_from_user ();
+		Protocol.request_systeminfo_from_user sendMsg = new Protocol.request_systeminfo_from_user ();
 		// The version number is fixed here, and this check uses it to tell the client build to the
 		// server.
 		sendMsg.m_Version = 201507201;
@@ -40,7 +40,7 @@ public class SendPacket : Singleton<SendPacket> {
 		if(function != null && !ReceiveFunctionList.ContainsKey("LoginReq")){
 			ReceiveFunctionList.Add("LoginReq", function);
 		}
-		SNetwork.Protocol.request_login_from_user sendMsg = new SNetwork.Protocol.request_login_from_user();
+		Protocol.request_login_from_user sendMsg = new Protocol.request_login_from_user();
 		sendMsg.m_UUID = id;
 		// An empty id marks the login as a guest login. A null id is not treated as empty and gets
 		// no guest flag.
@@ -51,7 +51,7 @@ public class SendPacket : Singleton<SendPacket> {
 	}
 	public void MakeRoomReq(int cardIndex, int maxUser, int ruleCount, string roomName, bool aiRoom = false)
 	{
-		SNetwork.Protocol.request_make_room_from_user sendMsg = new SNetwork.Protocol.request_make_room_from_user();
+		Protocol.request_make_room_from_user sendMsg = new Protocol.request_make_room_from_user();
 		sendMsg.m_Guid = Singleton<UserInfoManager>.Instance.Guid;
 		sendMsg.m_AI = aiRoom;
 		sendMsg.m_CardIndex = cardIndex;
@@ -62,12 +62,12 @@ public class SendPacket : Singleton<SendPacket> {
 	}
 	public void RoomListReq()
 	{
-		SNetwork.Protocol.request_room_list_from_user sendMsg = new SNetwork.Protocol.request_room_list_from_user();
+		Protocol.request_room_list_from_user sendMsg = new Protocol.request_room_list_from_user();
 		Send (sendMsg);
 	}
 	public void EnterRoomReq(int roomID)
 	{
-		SNetwork.Protocol.request_enter_room_from_user sendMsg = new SNetwork.Protocol.request_enter_room_from_user();
+		Protocol.request_enter_room_from_user sendMsg = new Protocol.request_enter_room_from_user();
 		sendMsg.m_RoomID = roomID;
 		// The room index is stored before the server replies, so it holds the requested room even
 		// if entry fails.
@@ -77,30 +77,30 @@ public class SendPacket : Singleton<SendPacket> {
 	}
 	public void RoomInfoReq(int roomID)
 	{
-		SNetwork.Protocol.request_room_info_from_user sendMsg = new SNetwork.Protocol.request_room_info_from_user();
+		Protocol.request_room_info_from_user sendMsg = new Protocol.request_room_info_from_user();
 		sendMsg.m_RoomID = roomID;
 		Send (sendMsg);
 	}
 	public void GameStartReq()
 	{
-		SNetwork.Protocol.request_game_start_from_user sendMsg = new SNetwork.Protocol.request_game_start_from_user();
+		Protocol.request_game_start_from_user sendMsg = new Protocol.request_game_start_from_user();
 
 		Send (sendMsg);
 	}
 	public void LeaveRoomReq()
 	{
-		SNetwork.Protocol.request_leave_room_from_user sendMsg = new SNetwork.Protocol.request_leave_room_from_user();
+		Protocol.request_leave_room_from_user sendMsg = new Protocol.request_leave_room_from_user();
 
 		Send (sendMsg);
 	}
 	public void HitBellReq(){
-		SNetwork.Protocol.request_hit_bell_from_user sendMsg = new SNetwork.Protocol.request_hit_bell_from_user();
+		Protocol.request_hit_bell_from_user sendMsg = new Protocol.request_hit_bell_from_user();
 		Send (sendMsg);
 	}
 	
 	public void EmoticonReq(int userIndex, int emoticon)
 	{
-		SNetwork.Protocol.report_emoticon_from_user sendMsg = new SNetwork.Protocol.report_emoticon_from_user();
+		Protocol.report_emoticon_from_user sendMsg = new Protocol.report_emoticon_from_user();
 		sendMsg.m_Emoticon = emoticon;
 		sendMsg.m_UserIndex = userIndex;
 		Send (sendMsg);
@@ -108,7 +108,7 @@ public class SendPacket : Singleton<SendPacket> {
 	
 	public void AiHitBellReq(int userIndex)
 	{
-		SNetwork.Protocol.request_ai_hit_bell_from_user sendMsg = new SNetwork.Protocol.request_ai_hit_bell_from_user();
+		Protocol.request_ai_hit_bell_from_user sendMsg = new Protocol.request_ai_hit_bell_from_user();
 		sendMsg.m_UserIndex = userIndex;
 		Send (sendMsg);
 	}
@@ -118,14 +118,14 @@ public class SendPacket : Singleton<SendPacket> {
 		if(function != null && !ReceiveFunctionList.ContainsKey("UserInfoReq")){
 			ReceiveFunctionList.Add("UserInfoReq", function);
 		}
-		SNetwork.Protocol.request_user_data_from_user sendMsg = new SNetwork.Protocol.request_user_data_from_user();
+		Protocol.request_user_data_from_user sendMsg = new Protocol.request_user_data_from_user();
 		sendMsg.m_Guid = userGuid;
 		Send (sendMsg);
 	}
 	
 	public void BuyCardReq(long userGuid, int cardIndex)
 	{
-		SNetwork.Protocol.request_buy_card_from_user sendMsg = new SNetwork.Protocol.request_buy_card_from_user();
+		Protocol.request_buy_card_from_user sendMsg = new Protocol.request_buy_card_from_user();
 		sendMsg.m_Guid = userGuid;
 		sendMsg.m_CardIndex = cardIndex;
 		Send(sendMsg);
@@ -136,7 +136,7 @@ public class SendPacket : Singleton<SendPacket> {
 		if(function != null && !ReceiveFunctionList.ContainsKey("ChangeGameCenter")){
 			ReceiveFunctionList.Add("ChangeGameCenter", function);
 		}
-		SNetwork.Protocol.request_register_account_from_user sendMsg = new SNetwork.Protocol.request_register_account_from_user();
+		Protocol.request_register_account_from_user sendMsg = new Protocol.request_register_account_from_user();
 		// The account being linked is the current user's stored Guid, not one passed in.
 		sendMsg.m_Guid = Singleton<UserInfoManager>.Instance.Guid;
 		sendMsg.m_GameCenterUUID = gameCenterID;
