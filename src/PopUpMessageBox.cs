@@ -22,10 +22,11 @@ public class PopUpMessageBox : MonoBehaviour
 
   public void ShowNoticeBox(string description)
   {
-    // If a notice is already showing, the text is also queued for that notice.
+    // If a notice is already showing, the text waits in the queue for that notice.
     if (Notice != null)
     {
       NoticeList.Enqueue(description);
+      return;
     }
     else
       Notice = this;
