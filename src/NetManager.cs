@@ -10,8 +10,8 @@ using Protocol;
 /// </summary>
 public class NetManager : Singleton<NetManager>
 {
-	private static readonly string m_ipAddr = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "game-server.example";
-	private static readonly int m_port = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "15000");
+	private static string m_ipAddr { get { return Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "game-server.example"; } }
+	private static int m_port { get { return int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "15000"); } }
 
 	private SNetClient m_Client = new SNetClient();
 

@@ -210,7 +210,13 @@ namespace GameServer
                 case (byte)request_login_from_user.eProtocol.e:
                 {
                     request_login_from_user req = Read<request_login_from_user>(conn, body);
-                    string uuid = req.m_UUID.Length == 0 ? System.Guid.NewGuid().ToString() : req.m_UUID;
+                    // An empty id asks for a new guest; without the guest flag it is refused.
+                    string uuid = req.m_UUID.Length == 0 && req.m_IsGuest ? System.Guid.NewGuid().ToString() : req.m_UUID;
+                    if (uuid.Length == 0)
+                    {
+                        Send(conn, new response_login_from_server { m_Result = LoginFailed });
+                        break;
+                    }
                     User user;
                     if (!users.TryGetValue(uuid, out user))
                         users[uuid] = user = new User { Guid = nextGuid++, Name = req.m_NickName };

@@ -93,9 +93,12 @@ namespace UnityEngine
             {
                 if (values == null)
                 {
-                    values = File.Exists(FilePath)
-                        ? File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1])
-                        : new Dictionary<string, string>();
+                    values = new Dictionary<string, string>();
+                    foreach (string[] pair in File.Exists(FilePath) ? File.ReadAllLines(FilePath).Select(l => l.Split('\t')) : new string[0][])
+                    {
+                        if (pair.Length == 2)
+                            values[pair[0]] = pair[1];
+                    }
                 }
                 return values;
             }
