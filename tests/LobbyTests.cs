@@ -106,4 +106,136 @@ public class LobbyTests
         EngineHost.Scroll("RoomScroll", 500);
         Assert.True(play.Shows("방 12"));
     }
+
+    // Job 11: joining a listed room opens the Game scene; a room gone meanwhile gives the server's text.
+    [Fact]
+    public void JoiningARoomOpensTheGameOrTellsWhyNot()
+    {
+        using var play = Play.InLobby();
+        SNetClient owner = play.Other("Owner");
+        Play.Ask(owner, new request_make_room_from_user { m_MaxUser = 2, m_CardIndex = 1, m_RuleCount = 5, m_RoomName = Util.SendString("Open") });
+        Play.Ask(play.Other("Owner"), new request_make_room_from_user { m_MaxUser = 2, m_CardIndex = 1, m_RuleCount = 5, m_RoomName = Util.SendString("Closing") });
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        Assert.True(play.Until(() => play.Shows("Closing")));
+        Play.Ask(owner, new request_leave_room_from_user());
+        play.Call("RoomListItem.JoinRoom", "0");
+        Assert.True(play.Until(() => play.Box == "That room no longer exists."));
+        play.Call("MessageBox.OneBtnClick");
+        play.Call("RoomListItem.JoinRoom", "1");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game" && play.Shows("Player2")));
+        Assert.Equal(2, UserInfoManager.Instance.RoomIndex);
+    }
+
+    // Job 12: the saved choices come back, owned designs are listed, and a room with a random name is made.
+    [Fact]
+    public void MakeRoomRestoresTheChoicesAndOpensTheGame()
+    {
+        using var play = Play.InLobby("playerCount=2", "ruleCount=7", "CardIndex=1");
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        var lobby = LobbyManager.Instance;
+        Assert.True(lobby.playerCountBtn[0].value && lobby.ruleCountBtn[2].value);
+        Assert.True(play.Shows("StartBtn") && !play.Shows("StartAiBtn"));
+        Assert.True(play.Shows("CardList\n          0\n            Icon1 [card1_strawberry]") && !play.Shows("          1\n"));
+        play.Call("LobbyManager.RuleCount", "Rule5");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.Contains(lobby.RoomMakeName.savedAs, Enumerable.Range(101, 10).Select(key => Localization.Get(key.ToString())));
+        Assert.Equal(5, PlayerPrefs.GetInt("ruleCount"));
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game" && play.Shows("RuleCount \"5\"")));
+        Assert.True(play.Shows("StartBtn") && !play.Shows("Player2"));
+    }
+
+    // MakeRoom's rule: each missing choice has its own box, and nothing is sent.
+    [Fact]
+    public void MakeRoomNamesTheMissingChoice()
+    {
+        using var play = Play.InLobby("playerCount=0", "ruleCount=0", "CardIndex=0");
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.Equal("Choose the number of players.", play.Box);
+        play.Call("MessageBox.OneBtnClick");
+        play.Call("LobbyManager.PlayerCount", "Player3");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.Equal("Choose the fruit count to ring at.", play.Box);
+        play.Call("MessageBox.OneBtnClick");
+        play.Call("LobbyManager.RuleCount", "Rule6");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.Equal("Choose a card design.", play.Box);
+        play.Call("MessageBox.OneBtnClick");
+        play.Wait(0.5f);
+        Assert.Equal(0, PlayerPrefs.GetInt("playerCount"));
+        play.Call("CardListItem.SelectCard", "0");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game"));
+        Assert.Equal(3, PlayerPrefs.GetInt("playerCount"));
+    }
+
+    // Jobs 14 and 15: the shop lists unowned designs with their price; only the next one is sold,
+    // for points the player has.
+    [Fact]
+    public void CardShopSellsTheNextDesignForPoints()
+    {
+        using var play = Play.InLobby();
+        play.Call("LobbyManager.ShowCardShopType", "ShopBtn");
+        Assert.True(play.Shows("0\n            Icon1 [card2_strawberry]\n            Icon2 [card2_banana]\n            Icon3 [card2_lime]\n            Icon4 [card2_plum]\n            Lock \"Unlock: 2000 points (+5%)\""));
+        play.Call("CardListItem.SelectCard", "0");
+        play.Call("CardListItem.SelectCard", "1");
+        Assert.True(play.Shows("1\n            Icon1 [card3_strawberry]") && play.Shows("Select") && !play.Shows("0\n            Icon1 [card2_strawberry]\n            Icon2 [card2_banana]\n            Icon3 [card2_lime]\n            Icon4 [card2_plum]\n            Select"));
+        play.Call("LobbyManager.SelectBuyCard", "BuyBtn");
+        Assert.Equal("Only the next card design can be bought.", play.Box);
+        play.Call("MessageBox.OneBtnClick");
+
+        play.Call("CardListItem.SelectCard", "0");
+        play.Call("LobbyManager.SelectBuyCard", "BuyBtn");
+        Assert.Equal("Buy this card design for 2000 points?", play.Box);
+        play.Call("MessageBox.TwoBtnClick");
+        Assert.True(play.Until(() => play.Shows("Point \"Points: 1000\"")));
+        Assert.Equal(2, UserInfoManager.Instance.BuyCardIndex);
+        Assert.True(play.Shows("0\n            Icon1 [card3_strawberry]") && !play.Shows("card2_"));
+
+        play.Call("CardListItem.SelectCard", "0");
+        play.Call("LobbyManager.SelectBuyCard", "BuyBtn");
+        play.Call("MessageBox.TwoBtnClick");
+        Assert.Equal("Not enough points.", play.Box);
+        play.Call("MessageBox.OneBtnClick");
+        play.Call("LobbyManager.ShowSingleType", "BackBtn");
+        Assert.True(play.Shows("Icon1 [card1_strawberry]") && play.Shows("Icon1 [card2_strawberry]\n            Icon2 [card2_banana]\n            Icon3 [card2_lime]\n            Icon4 [card2_plum]\n            Select [card_select]\n            Lock \"Bonus +5%\""));
+        play.Wait(0.5f);
+        Assert.Equal(2, UserInfoManager.Instance.BuyCardIndex);
+        Assert.Equal(1000, UserInfoManager.Instance.GamePoint);
+    }
+
+    // Job 16: back buttons and the escape key in the lobby and in a game.
+    [Fact]
+    public void BackAndEscapeGoWhereTheyShould()
+    {
+        using var play = Play.InLobby("Tutorial=1");
+        play.Call("LobbyManager.ShowSingleType", "SingleBtn");
+        play.Call("LobbyManager.BackPanel", "BackBtn");
+        Assert.True(play.Shows("GameType"));
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        play.Call("LobbyManager.BackPanel", "BackBtn");
+        Assert.True(play.Shows("    Room\n"));
+        EngineHost.PressKey("escape");
+        play.Frames(2);
+        Assert.True(play.Shows("    GameType\n"));
+        EngineHost.PressKey("escape");
+        play.Frames(2);
+        Assert.Equal("Quit the game?", play.Box);
+        EngineHost.PressKey("escape");
+        play.Frames(2);
+        Assert.Null(play.Box);
+        Assert.False(EngineHost.QuitRequested);
+
+        play.Call("LobbyManager.ShowSingleType", "SingleBtn");
+        play.Call("LobbyManager.MakeRoom", "StartAiBtn");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game"));
+        EngineHost.PressKey("escape");
+        play.Frames(2);
+        Assert.Equal("Leave this room?", play.Box);
+        play.Call("MessageBox.TwoBtnClick");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Lobby"));
+    }
 }

@@ -106,11 +106,7 @@ namespace GameServer
                 {
                     conn = new Conn { Socket = listener.AcceptSocket() };
                 }
-                catch (SocketException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
+                catch (Exception e) when (e is SocketException || e is InvalidOperationException)
                 {
                     return;
                 }
@@ -135,8 +131,10 @@ namespace GameServer
                         Handle(conn, header[3], body);
                 }
             }
-            catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException)
+            catch (Exception e)
             {
+                if (!(e is IOException || e is SocketException || e is ObjectDisposedException))
+                    Console.WriteLine("!! " + e.Message);
             }
             lock (gate)
             {

@@ -1,0 +1,207 @@
+using System.Linq;
+using System.Reflection;
+using Protocol;
+using SNetwork;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+    static PlayerPanel Seat(int index)
+    {
+        return GameManager.Instance.PlayerList[index - 1];
+    }
+
+    static int CardsUnder(Transform place)
+    {
+        return place.GetComponentsInChildren<Card>(true).Length;
+    }
+
+    // Job 13: a room against the computer fills its seats and starts by itself.
+    [Fact]
+    public void ComputerGameFillsTheSeatsAndStarts()
+    {
+        using var play = Play.InLobby("Tutorial=1");
+        play.Call("LobbyManager.ShowSingleType", "SingleBtn");
+        Assert.True(play.Shows("StartAiBtn"));
+        play.Call("LobbyManager.MakeRoom", "StartAiBtn");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game" && GameManager.Instance.IsGameStart));
+        Assert.True(play.Shows("Name \"Player2\"") && play.Shows("Name \"Player3\"") && play.Shows("Name \"Player4\""));
+        Assert.False(play.Shows("StartBtn"));
+    }
+
+    // Job 17: seats with names, the own one yellow, Start for the first player; joins and leaves.
+    [Fact]
+    public void SeatsFollowPlayersComingAndGoing()
+    {
+        using var play = Play.InLobby("playerCount=3", "ruleCount=5", "CardIndex=1", "Tutorial=1");
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.True(play.Until(() => play.Shows("Name \"Guest\" " + Color.yellow)));
+        Assert.True(play.Shows("StartBtn") && play.Shows("LeaveBtn") && !play.Shows("Player2"));
+
+        SNetClient rival = play.Other("Rival");
+        Play.Ask(rival, new request_enter_room_from_user { m_RoomID = UserInfoManager.Instance.RoomIndex });
+        Assert.True(play.Until(() => play.Shows("Name \"Rival\"\n")));
+        Play.Ask(rival, new request_leave_room_from_user());
+        Assert.True(play.Until(() => !play.Shows("Player2")));
+
+        Play.Ask(rival, new request_enter_room_from_user { m_RoomID = UserInfoManager.Instance.RoomIndex });
+        Assert.True(play.Until(() => play.Shows("Rival")));
+        play.Call("GameManager.GameStart", "StartBtn");
+        Assert.True(play.Until(() => GameManager.Instance.IsGameStart));
+        Play.Ask(rival, new request_leave_room_from_user());
+        Assert.True(play.Until(() => Seat(2).IsAi));
+        Assert.True(play.Shows("Name \"Rival\""));
+    }
+
+    // Job 18: the timer runs from 3:00 down to 0:0; each seat is dealt its cards; the start effect.
+    [Fact]
+    public void StartDealsTheCardsAndRunsTheTimer()
+    {
+        using var play = Play.InComputerGame();
+        Assert.Equal(5, EngineHost.Show().Split("Count \"14\"").Length);
+        Assert.True(play.Shows("FX_Start") && play.Shows("Time \"02:5"));
+        play.Frames(180 * 30);
+        Assert.True(play.Shows("Clock [timer 0.00]\n        Time \"0:0\""));
+    }
+
+    // Job 19: a flip shows the seat's card with the design's icons in their slots, over the last one.
+    [Fact]
+    public void FlipShowsTheCardFaceOverTheLastOne()
+    {
+        using var play = Play.InComputerGame();
+        play.Server.Command("open 1 2 10");
+        Assert.True(play.Until(() => play.Shows("Bg [card_front]")));
+        Card card = Seat(2).OpenCardPos.GetComponentsInChildren<Card>()[0];
+        var icons = card.GetComponentsInChildren<UISprite>(false).Where(s => s != card.BgImage).ToList();
+        Assert.Equal(new[] { "card1_strawberry" }, icons.Select(i => i.spriteName).Distinct());
+        Assert.Equal(new[] { new Vector3(-33, 53, 0), Vector3.zero, new Vector3(33, -53, 0) }, icons.Select(i => i.transform.localPosition));
+        Assert.True(play.Shows("Count \"13\""));
+
+        play.Wait(1);
+        play.Server.Command("open 1 2 15");
+        Assert.True(play.Until(() => CardsUnder(Seat(2).OpenCardPos) == 2));
+        play.Wait(0.6f);
+        Assert.Equal(1, CardsUnder(Seat(2).OpenCardPos));
+        Assert.Equal("card1_banana", Seat(2).OpenCardPos.GetComponentsInChildren<UISprite>(false).Last().spriteName);
+    }
+
+    // Job 20: one ring per flip; a right ring collects the face-up cards, a wrong one pays each seat.
+    [Fact]
+    public void BellCollectsOrPays()
+    {
+        using var play = Play.InComputerGame();
+        play.Server.Command("open 1 2 14");
+        Assert.True(play.Until(() => Seat(2).OpenCardCount == 1));
+        play.Call("GameManager.BellTouch", "BellBtn");
+        play.Call("GameManager.BellTouch", "BellBtn");
+        Assert.True(play.Until(() => Seat(1).CardCount == 15));
+        Assert.Equal(13, Seat(2).CardCount);
+        Assert.True(play.Shows("FX_O_All") && play.Shows("FX_O_Ch") && !play.Shows("FX_X"));
+        Assert.Single(EngineHost.Show().Split('\n'), line => line == "FX_Bell_Press");
+
+        play.Wait(2);
+        int before = Seat(1).CardCount;
+        play.Server.Command("open 1 3 1");
+        Assert.True(play.Until(() => Seat(3).OpenCardCount == 1));
+        play.Call("GameManager.BellTouch", "BellBtn");
+        Assert.True(play.Until(() => Seat(1).CardCount == before - 3));
+        Assert.True(play.Shows("FX_X_All") && play.Shows("FX_X_Ch"));
+    }
+
+    // Job 21: the client totals the newest cards and a computer seat rings when one fruit makes the rule.
+    [Fact]
+    public void ComputerSeatRingsOnTheRuleCount()
+    {
+        using var play = Play.InComputerGame();
+        play.Server.Command("open 1 2 6");
+        play.Server.Command("open 1 3 9");
+        Assert.True(play.Until(() => play.Shows("FX_O_Ch")));
+        Assert.Equal(14, Seat(1).CardCount);
+        Assert.Equal(42, new[] { 2, 3, 4 }.Sum(i => Seat(i).CardCount));
+        Assert.Contains(new[] { 2, 3, 4 }, i => Seat(i).CardCount > 14);
+        Assert.False(play.Shows("FX_Bell_Press") || play.Shows("FX_O_All"));
+    }
+
+    // CardOpen's totals count each seat's newest card per fruit; RuleCountRange finds a near miss.
+    [Fact]
+    public void TotalsCountTheNewestCardOfEachSeat()
+    {
+        using var play = Play.InComputerGame();
+        MethodInfo nearMiss = typeof(PlayerPanel).GetMethod("RuleCountRange", BindingFlags.Instance | BindingFlags.NonPublic);
+        play.Server.Command("open 1 2 6");
+        play.Server.Command("open 1 3 20");
+        Assert.True(play.Until(() => GameManager.Instance.CardCheckList.Values.Sum() == 4));
+        Assert.Equal(2, GameManager.Instance.CardCheckList[1]);
+        Assert.Equal(2, GameManager.Instance.CardCheckList[2]);
+        Assert.False((bool)nearMiss.Invoke(Seat(2), null));
+        play.Server.Command("open 1 2 9");
+        Assert.True(play.Until(() => GameManager.Instance.CardCheckList[1] == 3));
+        Assert.Equal(2, GameManager.Instance.CardCheckList[2]);
+        play.Server.Command("open 1 4 2");
+        Assert.True(play.Until(() => GameManager.Instance.CardCheckList[1] == 4));
+        Assert.True((bool)nearMiss.Invoke(Seat(2), null));
+    }
+
+    // Job 22: counts, redistribution, a dropped seat, and the local player's drop against the computer.
+    [Fact]
+    public void CountsRedistributeAndDrops()
+    {
+        using var play = Play.InComputerGame();
+        play.Server.Command("open 1 2 20");
+        Assert.True(play.Until(() => play.Shows("Count \"13\"") && CardsUnder(Seat(2).OpenCardPos) == 1));
+        play.Server.Command("redistribute 1");
+        Assert.True(play.Until(() => CardsUnder(Seat(2).OpenCardPos) == 0));
+        play.Server.Command("drop 1 3");
+        Assert.True(play.Until(() => Seat(3).IsDrop));
+        Assert.False(play.Shows("GameResultPanel"));
+        play.Server.Command("drop 1 1");
+        Assert.True(play.Until(() => play.Shows("RewardPoint \"0\"")));
+        Assert.True(play.Shows("FX_Lose"));
+    }
+
+    // Job 23: the result with its effect and reward; back to the lobby through the interstitial.
+    [Fact]
+    public void ResultShowsTheRewardAndReturnsToTheLobby()
+    {
+        using var play = Play.InComputerGame();
+        play.Server.Command("result 1 1 500");
+        Assert.True(play.Until(() => play.Shows("GameResultPanel\n      RewardPoint \"500\"")));
+        Assert.True(play.Shows("FX_Win") && !play.Shows("FX_Lose"));
+        play.Call("GameManager.LobbyMove", "LobbyBtn");
+        Assert.True(play.Until(() => play.Shows("Point \"Points: 3500\"\n      Record \"1 W / 0 L\"")));
+        Assert.Contains("[ad] interstitial interstitial-unit-stand-in", play.Out.ToString());
+    }
+
+    // Job 24: the emoticon goes to the room and shows on the sender's seat for 2 seconds.
+    [Fact]
+    public void EmoticonShowsOnTheSendersSeat()
+    {
+        using var play = Play.InComputerGame();
+        play.Call("GameManager.SendEmoticon", "Emoticon3");
+        Assert.True(play.Until(() => play.Shows("Emoticon [f_user_face_3]")));
+        play.Wait(1.5f);
+        Assert.True(play.Shows("Emoticon [f_user_face_3]"));
+        play.Wait(0.6f);
+        Assert.False(play.Shows("f_user_face_3"));
+    }
+
+    // Job 25: leaving the room goes back to the lobby through the interstitial.
+    [Fact]
+    public void LeavingTheRoomGoesBackToTheLobby()
+    {
+        using var play = Play.InLobby("playerCount=2", "ruleCount=5", "CardIndex=1", "Tutorial=1");
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.True(play.Until(() => play.Shows("LeaveBtn")));
+        play.Call("GameManager.LeaveRoom", "LeaveBtn");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Lobby"));
+        Assert.Contains("[ad] interstitial", play.Out.ToString());
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Wait(0.3f);
+        Assert.False(play.Shows("room_item"));
+    }
+}
