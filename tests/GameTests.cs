@@ -34,11 +34,8 @@ public class GameTests
     [Fact]
     public void SeatsFollowPlayersComingAndGoing()
     {
-        using var play = Play.InLobby("playerCount=3", "ruleCount=5", "CardIndex=1", "Tutorial=1");
-        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
-        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
-        play.Call("LobbyManager.MakeRoom", "StartBtn");
-        Assert.True(play.Until(() => play.Shows("Name \"Guest\" " + Color.yellow)));
+        using var play = Play.InRoom(3);
+        Assert.True(play.Shows("Name \"Guest\" " + Color.yellow));
         Assert.True(play.Shows("StartBtn") && play.Shows("LeaveBtn") && !play.Shows("Player2"));
 
         SNetClient rival = play.Other("Rival");
@@ -192,11 +189,7 @@ public class GameTests
     [Fact]
     public void LeavingTheRoomGoesBackToTheLobby()
     {
-        using var play = Play.InLobby("playerCount=2", "ruleCount=5", "CardIndex=1", "Tutorial=1");
-        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
-        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
-        play.Call("LobbyManager.MakeRoom", "StartBtn");
-        Assert.True(play.Until(() => play.Shows("LeaveBtn")));
+        using var play = Play.InRoom(2);
         play.Call("GameManager.LeaveRoom", "LeaveBtn");
         Assert.True(play.Until(() => Application.loadedLevelName == "Lobby"));
         Assert.Contains("[ad] interstitial", play.Out.ToString());

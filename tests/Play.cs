@@ -64,6 +64,17 @@ public sealed class Play : IDisposable
         return play;
     }
 
+    /// <summary>In a room of its own for that many players, waiting for them.</summary>
+    public static Play InRoom(int players)
+    {
+        Play play = InLobby("playerCount=" + players, "ruleCount=5", "CardIndex=1", "Tutorial=1");
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        play.Until(() => play.Shows("LeaveBtn"));
+        return play;
+    }
+
     /// <summary>In the lobby, then in a game against three computer players.</summary>
     public static Play InComputerGame()
     {
