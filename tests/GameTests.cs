@@ -14,7 +14,7 @@ public class GameTests
 
     static int CardsUnder(Transform place)
     {
-        return place.GetComponentsInChildren<Card>(true).Length;
+        return place.gameObject.GetComponentsInChildren<Card>(true).Length;
     }
 
     // Job 13: a room against the computer fills its seats and starts by itself.
@@ -71,8 +71,8 @@ public class GameTests
         using var play = Play.InComputerGame();
         play.Server.Command("open 1 2 10");
         Assert.True(play.Until(() => play.Shows("Bg [card_front]")));
-        Card card = Seat(2).OpenCardPos.GetComponentsInChildren<Card>()[0];
-        var icons = card.GetComponentsInChildren<UISprite>(false).Where(s => s != card.BgImage).ToList();
+        Card card = Seat(2).OpenCardPos.gameObject.GetComponentsInChildren<Card>(false)[0];
+        var icons = card.gameObject.GetComponentsInChildren<UISprite>(false).Where(s => s != card.BgImage).ToList();
         Assert.Equal(new[] { "card1_strawberry" }, icons.Select(i => i.spriteName).Distinct());
         Assert.Equal(new[] { new Vector3(-33, 53, 0), Vector3.zero, new Vector3(33, -53, 0) }, icons.Select(i => i.transform.localPosition));
         Assert.True(play.Shows("Count \"13\""));
@@ -82,7 +82,7 @@ public class GameTests
         Assert.True(play.Until(() => CardsUnder(Seat(2).OpenCardPos) == 2));
         play.Wait(0.6f);
         Assert.Equal(1, CardsUnder(Seat(2).OpenCardPos));
-        Assert.Equal("card1_banana", Seat(2).OpenCardPos.GetComponentsInChildren<UISprite>(false).Last().spriteName);
+        Assert.Equal("card1_banana", Seat(2).OpenCardPos.gameObject.GetComponentsInChildren<UISprite>(false).Last().spriteName);
     }
 
     // Job 20: one ring per flip; a right ring collects the face-up cards, a wrong one pays each seat.

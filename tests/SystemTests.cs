@@ -110,7 +110,7 @@ public class SystemTests
                                                  (200000, "f_gradecircle_silver"), (499999, "f_gradecircle_silver"), (500000, "f_gradecircle_gold") })
         {
             Util.SetGradeImage(ring, points);
-            Assert.Equal(sprite != null, ring.gameObject.activeSelf);
+            Assert.Equal(sprite != null, ring.gameObject.activeInHierarchy);
             Assert.Equal(sprite ?? ring.spriteName, ring.spriteName);
         }
     }

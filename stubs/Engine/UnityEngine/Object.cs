@@ -102,11 +102,6 @@ namespace UnityEngine
             get { return (Transform)components[0]; }
         }
 
-        public bool activeSelf
-        {
-            get { return active; }
-        }
-
         public bool activeInHierarchy
         {
             get
@@ -185,19 +180,9 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>() where T : class
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
-        {
-            return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
     }
 
