@@ -46,6 +46,7 @@ public class CardListItem : UICustomItemBase
 
         if (Singleton<LobbyManager>.Instance.CardIndex == index)
         {
+            SelectCardInfo = SelectImage;
             SelectImage.SetActive(true);
         }
         else

@@ -304,6 +304,8 @@ public class GameManager : Singleton<GameManager>
     {
         for (int i = 0; i < 4; i++)
         {
+            // The taken-back cards no longer add to the totals, as after a win.
+            lastCardIndex[i] = 0;
             if (PlayerList[i].gameObject.activeInHierarchy)
             {
                 PlayerList[i].OpenCardReset();

@@ -127,6 +127,7 @@ public class ReceivePacket : Singleton<ReceivePacket>
 
         user_list.m_Guid = pac.m_Guid;
         user_list.m_NickName = pac.m_NickName;
+        user_list.m_WeekPoint = pac.m_WeekPoint;
         user_list.m_UserIndex = pac.m_UserIndex;
 
         GameManager.Instance.RefreshRoomInfo(user_list, pac.m_InOut);

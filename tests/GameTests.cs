@@ -39,8 +39,11 @@ public class GameTests
         Assert.True(play.Shows("StartBtn") && play.Shows("LeaveBtn") && !play.Shows("Player2"));
 
         SNetClient rival = play.Other("Rival");
+        Play.Ask(rival, new request_make_room_from_user { m_MaxUser = 2 });
+        play.Server.Command("result 2 1 250000");
         Play.Ask(rival, new request_enter_room_from_user { m_RoomID = UserInfoManager.Instance.RoomIndex });
         Assert.True(play.Until(() => play.Shows("Name \"Rival\"\n")));
+        Assert.True(play.Shows("GradeRing [f_gradecircle_silver]"));
         Play.Ask(rival, new request_leave_room_from_user());
         Assert.True(play.Until(() => !play.Shows("Player2")));
 
@@ -140,6 +143,9 @@ public class GameTests
         play.Server.Command("open 1 4 2");
         Assert.True(play.Until(() => GameManager.Instance.CardCheckList[1] == 4));
         Assert.True((bool)nearMiss.Invoke(Seat(2), null));
+        play.Server.Command("redistribute 1");
+        play.Server.Command("open 1 4 20");
+        Assert.True(play.Until(() => GameManager.Instance.CardCheckList.Values.Sum() == 2));
     }
 
     // Job 22: counts, redistribution, a dropped seat, and the local player's drop against the computer.

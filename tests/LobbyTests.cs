@@ -201,6 +201,8 @@ public class LobbyTests
         play.Call("MessageBox.OneBtnClick");
         play.Call("LobbyManager.ShowSingleType", "BackBtn");
         Assert.True(play.Shows("Icon1 [card1_strawberry]") && play.Shows("Icon1 [card2_strawberry]\n            Icon2 [card2_banana]\n            Icon3 [card2_lime]\n            Icon4 [card2_plum]\n            Select [card_select]\n            Lock \"Bonus +5%\""));
+        play.Call("CardListItem.SelectCard", "0");
+        Assert.Single(EngineHost.Show().Split('\n'), line => line.Trim() == "Select [card_select]");
         play.Wait(0.5f);
         Assert.Equal(2, UserInfoManager.Instance.BuyCardIndex);
         Assert.Equal(1000, UserInfoManager.Instance.GamePoint);
