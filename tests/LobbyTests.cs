@@ -120,6 +120,7 @@ public class LobbyTests
         Play.Ask(owner, new request_leave_room_from_user());
         play.Call("RoomListItem.JoinRoom", "0");
         Assert.True(play.Until(() => play.Box == "That room no longer exists."));
+        Assert.True(play.Shows("OneBox\n        Label \"OK\""));
         play.Call("MessageBox.OneBtnClick");
         play.Call("RoomListItem.JoinRoom", "1");
         Assert.True(play.Until(() => Application.loadedLevelName == "Game" && play.Shows("Player2")));

@@ -20,9 +20,10 @@ namespace UnityEngine
         public static int targetFrameRate;
         public static string loadedLevelName { get; internal set; }
 
+        /// <summary>The machine's own network state.</summary>
         public static NetworkReachability internetReachability
         {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+            get { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
         }
 
         /// <summary>The scene is swapped at the end of the frame.</summary>
