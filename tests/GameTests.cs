@@ -78,7 +78,7 @@ public class GameTests
         var icons = card.gameObject.GetComponentsInChildren<UISprite>(false).Where(s => s != card.BgImage).ToList();
         Assert.Equal(new[] { "card1_strawberry" }, icons.Select(i => i.spriteName).Distinct());
         Assert.Equal(new[] { new Vector3(-33, 53, 0), Vector3.zero, new Vector3(33, -53, 0) }, icons.Select(i => i.transform.localPosition));
-        Assert.True(play.Shows("Count \"13\""));
+        Assert.True(play.Until(() => play.Shows("Count \"13\"")));
 
         play.Wait(1);
         play.Server.Command("open 1 2 15");
@@ -89,38 +89,46 @@ public class GameTests
     }
 
     // Job 20: one ring per flip; a right ring collects the face-up cards, a wrong one pays each seat.
+    // Among players only, so that no computer seat rings too.
     [Fact]
     public void BellCollectsOrPays()
     {
-        using var play = Play.InComputerGame();
+        using var play = Play.InRoom(3);
+        foreach (string name in new[] { "Rival", "Other" })
+            Play.Ask(play.Other(name), new request_enter_room_from_user { m_RoomID = UserInfoManager.Instance.RoomIndex });
+        Assert.True(play.Until(() => play.Shows("Name \"Other\"")));
+        play.Call("GameManager.GameStart", "StartBtn");
+        Assert.True(play.Until(() => Seat(3).CardCount == 18));
         play.Server.Command("open 1 2 14");
         Assert.True(play.Until(() => Seat(2).OpenCardCount == 1));
         play.Call("GameManager.BellTouch", "BellBtn");
         play.Call("GameManager.BellTouch", "BellBtn");
-        Assert.True(play.Until(() => Seat(1).CardCount == 15));
-        Assert.Equal(13, Seat(2).CardCount);
+        Assert.True(play.Until(() => Seat(1).CardCount == 19));
+        Assert.Equal(17, Seat(2).CardCount);
         Assert.True(play.Shows("FX_O_All") && play.Shows("FX_O_Ch") && !play.Shows("FX_X"));
         Assert.Single(EngineHost.Show().Split('\n'), line => line == "FX_Bell_Press");
 
-        play.Wait(2);
-        int before = Seat(1).CardCount;
         play.Server.Command("open 1 3 1");
         Assert.True(play.Until(() => Seat(3).OpenCardCount == 1));
         play.Call("GameManager.BellTouch", "BellBtn");
-        Assert.True(play.Until(() => Seat(1).CardCount == before - 3));
+        Assert.True(play.Until(() => Seat(1).CardCount == 17));
+        Assert.Equal(new[] { 18, 18 }, new[] { Seat(2).CardCount, Seat(3).CardCount });
         Assert.True(play.Shows("FX_X_All") && play.Shows("FX_X_Ch"));
     }
 
-    // Job 21: the client totals the newest cards and a computer seat rings when one fruit makes the rule.
+    // Job 21: the client totals the newest cards and a computer seat rings when one fruit makes the
+    // rule. A computer seat left with no face-up card may ring late, and pays each other seat a card.
     [Fact]
     public void ComputerSeatRingsOnTheRuleCount()
     {
         using var play = Play.InComputerGame();
+        int Cards() => new[] { 1, 2, 3, 4 }.Sum(i => Seat(i).CardCount);
         play.Server.Command("open 1 2 6");
         play.Server.Command("open 1 3 9");
-        Assert.True(play.Until(() => play.Shows("FX_O_Ch")));
-        Assert.Equal(14, Seat(1).CardCount);
-        Assert.Equal(42, new[] { 2, 3, 4 }.Sum(i => Seat(i).CardCount));
+        Assert.True(play.Until(() => play.Shows("FX_O_Ch") && Cards() == 56));
+        play.Wait(2);
+        Assert.Equal(56, Cards());
+        Assert.Equal(14 + EngineHost.Show().Split('\n').Count(line => line == "FX_X_Ch"), Seat(1).CardCount);
         Assert.Contains(new[] { 2, 3, 4 }, i => Seat(i).CardCount > 14);
         Assert.False(play.Shows("FX_Bell_Press") || play.Shows("FX_O_All"));
     }

@@ -30,11 +30,12 @@ public class SystemTests
     {
         using var play = Play.InLobby("Tutorial=1");
         long guid = UserInfoManager.Instance.Guid;
+        LobbyManager lobby = LobbyManager.Instance;
         play.Server.Command("kick");
         Assert.True(play.Until(() => play.Box == "The connection to the server was lost."));
-        play.Call("MessageBox.OneBtnClick");
+        EngineHost.Call("MessageBox.OneBtnClick", null);
         Assert.True(play.Shows("LoadingBox [loading]"));
-        Assert.True(play.Until(() => play.Shows("Points:") && !play.Shows("LoadingBox")));
+        Assert.True(play.Until(() => LobbyManager.Instance != lobby && play.Shows("Points:") && !play.Shows("LoadingBox")));
         Assert.Equal(guid, UserInfoManager.Instance.Guid);
     }
 
