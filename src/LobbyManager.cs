@@ -153,7 +153,8 @@ public class LobbyManager : Singleton<LobbyManager>
 				break; 
 		}
 		RoomMakeName.value = Localization.Get("10");
-		// Cleared so MakeRoom can tell that no name was typed and pick a random one.
+		// The prompt stays in value until a name is typed, and MakeRoom then picks a random one;
+		// with no save key the typed name is not kept.
 		RoomMakeName.savedAs = string.Empty;
 
 		// Card designs are bought in key order, so every key up to BuyCardIndex is owned; for
@@ -211,13 +212,13 @@ public class LobbyManager : Singleton<LobbyManager>
 			MessageBox.Instance_.OneBtnText.text = Localization.Get("34");
 			return;
 		}
-		if (RoomMakeName.savedAs == string.Empty)
+		if (RoomMakeName.value == string.Empty || RoomMakeName.value == Localization.Get("10"))
 		{
 			// Random.Range with ints excludes the upper bound, so this picks a string key from 101
 			// to 110.
-			RoomMakeName.savedAs = Localization.Get(Random.Range(101, 111).ToString());
+			RoomMakeName.value = Localization.Get(Random.Range(101, 111).ToString());
 		}
-        SendPacket.Instance.MakeRoomReq(CardIndex, playerCount, ruleCount, RoomMakeName.savedAs, isAi);
+        SendPacket.Instance.MakeRoomReq(CardIndex, playerCount, ruleCount, RoomMakeName.value, isAi);
 		// The choices are saved only after the request is sent, so the next MakeRoomPanel restores
 		// them.
 		PlayerPrefs.SetInt("playerCount", playerCount);

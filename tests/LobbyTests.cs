@@ -140,10 +140,25 @@ public class LobbyTests
         Assert.True(play.Shows("CardList\n          0\n            Icon1 [card1_strawberry]") && !play.Shows("          1\n"));
         play.Call("LobbyManager.RuleCount", "Rule5");
         play.Call("LobbyManager.MakeRoom", "StartBtn");
-        Assert.Contains(lobby.RoomMakeName.savedAs, Enumerable.Range(101, 10).Select(key => Localization.Get(key.ToString())));
+        Assert.Contains(lobby.RoomMakeName.value, Enumerable.Range(101, 10).Select(key => Localization.Get(key.ToString())));
         Assert.Equal(5, PlayerPrefs.GetInt("ruleCount"));
         Assert.True(play.Until(() => Application.loadedLevelName == "Game" && play.Shows("RuleCount \"5\"")));
         Assert.True(play.Shows("StartBtn") && !play.Shows("Player2"));
+    }
+
+    // A typed room name is the one sent.
+    [Fact]
+    public void MakeRoomSendsTheTypedName()
+    {
+        using var play = Play.InLobby("playerCount=2", "ruleCount=5", "CardIndex=1");
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        play.Call("LobbyManager.MakeRoomPanel", "MakeBtn");
+        EngineHost.TypeText("RoomName", "과일 방");
+        play.Call("LobbyManager.MakeRoom", "StartBtn");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game"));
+        var rooms = new response_room_list_from_server();
+        Play.Ask(play.Other("Viewer"), new request_room_list_from_user(), rooms);
+        Assert.Equal("과일 방", Util.ReceiveString(rooms.m_roomlist[0].m_RoomName));
     }
 
     // MakeRoom's rule: each missing choice has its own box, and nothing is sent.

@@ -134,11 +134,16 @@ public sealed class Play : IDisposable
         return other;
     }
 
-    /// <summary>Sends the request on that connection and waits for the first packet back.</summary>
-    public static void Ask(SNetClient client, INetSerialize msg)
+    /// <summary>Sends the request on that connection and waits for the first packet back, or for the reply given.</summary>
+    public static void Ask(SNetClient client, INetSerialize msg, INetSerialize reply = null)
     {
         bool answered = false;
-        client.RegisterRecvDelegate((c, segment, protocol, body) => answered = true);
+        client.RegisterRecvDelegate((c, segment, protocol, body) =>
+        {
+            answered = reply == null || protocol == reply.GetProtocol();
+            if (answered && reply != null)
+                c.Read(reply, body);
+        });
         client.Write(msg, msg.GetSegment(), msg.GetProtocol());
         for (int i = 0; i < 1000 && !answered; i++)
         {

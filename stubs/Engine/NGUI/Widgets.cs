@@ -53,7 +53,7 @@ public class UIToggle : MonoBehaviour
     }
 }
 
-/// <summary>Text typed into it sets both value and savedAs.</summary>
+/// <summary>Text typed into it sets value; savedAs names the key it is saved under.</summary>
 public class UIInput : MonoBehaviour
 {
     public string value = string.Empty;
