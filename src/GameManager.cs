@@ -149,11 +149,11 @@ public class GameManager : Singleton<GameManager>
                 PlayerList[info.m_UserIndex - 1].IsAi = true;
             }
 
-            // Only the first human seat is checked; if that is the local user, this client starts
-            // driving computer presses.
-            for (int i = 0; i < PlayerCount; i++)
+            // Only the first occupied human seat is checked; if that is the local user, this client
+            // starts driving computer presses.
+            for (int i = 0; i < PlayerList.Length; i++)
             {
-                if (PlayerList[i].IsAi == false)
+                if (PlayerList[i].gameObject.activeInHierarchy && PlayerList[i].IsAi == false)
                 {
                     if (PlayerList[i].PlayerInfo.m_Guid == Singleton<UserInfoManager>.Instance.Guid)
                     {
@@ -228,9 +228,10 @@ public class GameManager : Singleton<GameManager>
         yield return new WaitForSeconds(1.0f);
         for (int i = 0; i < cardCount; i++)
         {
-            for (int j = 0; j < PlayerCount; j++)
+            for (int j = 0; j < PlayerList.Length; j++)
             {
-                PlayerList[j].SetCardList(cardList.Dequeue());
+                if (PlayerList[j].gameObject.activeInHierarchy)
+                    PlayerList[j].SetCardList(cardList.Dequeue());
             }
 
             yield return new WaitForSeconds(0.1f);

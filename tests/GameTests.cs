@@ -56,6 +56,30 @@ public class GameTests
         Assert.True(play.Shows("Name \"Rival\""));
     }
 
+    // Jobs 17 and 18: a seat left before the start gets no cards, and the first seat still in play
+    // drives the computer seat that a leaving player leaves behind.
+    [Fact]
+    public void EmptySeatIsSkipped()
+    {
+        using var play = Play.InLobby();
+        SNetClient owner = play.Other("Owner"), mid = play.Other("Mid");
+        Play.Ask(owner, new request_make_room_from_user { m_MaxUser = 3, m_CardIndex = 1, m_RuleCount = 5 });
+        Play.Ask(mid, new request_enter_room_from_user { m_RoomID = 1 });
+        play.Call("LobbyManager.ShowRoomType", "MultiBtn");
+        Assert.True(play.Until(() => play.Shows("Count \"2/3\"")));
+        play.Call("RoomListItem.JoinRoom", "0");
+        Assert.True(play.Until(() => Application.loadedLevelName == "Game" && play.Shows("Name \"Mid\"")));
+        Play.Ask(mid, new request_leave_room_from_user());
+        Assert.True(play.Until(() => !play.Shows("Mid")));
+        Play.Ask(owner, new request_game_start_from_user());
+        Assert.True(play.Until(() => Seat(3).CardCount == 28));
+        Assert.Equal(0, Seat(2).CardCount);
+        Play.Ask(owner, new request_leave_room_from_user());
+        Assert.True(play.Until(() => Seat(1).IsAi));
+        play.Server.Command("open 1 1 14");
+        Assert.True(play.Until(() => play.Shows("FX_O_Ch")));
+    }
+
     // Job 18: the timer runs from 3:00 down to 0:0; each seat is dealt its cards; the start effect.
     [Fact]
     public void StartDealsTheCardsAndRunsTheTimer()
