@@ -50,7 +50,7 @@ public class Util
 
     public static void ShowNotceBox(string description)
     {
-		// An open notice is reused and its text replaced instead of opening a second one.
+		// An open notice is reused and the text queued for it instead of opening a second one.
 		if(PopUpMessageBox.Notice == null)
 		{
             GameObject go = NGUITools.AddChild(Camera.main.gameObject, Resources.Load("Prefab/Messagebox_game_notice") as GameObject);

@@ -60,7 +60,7 @@ public class ProtocolTests
                 bool b => !b,
                 int _ => seed * 1000003,
                 long _ => seed * 10000000019L,
-                _ => "text" + seed,
+                _ => "글 " + seed,
             });
         }
         return msg;

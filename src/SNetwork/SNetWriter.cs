@@ -105,13 +105,12 @@ namespace SNetwork {
 		}
 		
 		/// <summary>
-		/// The prefix holds the character count, and exactly that many UTF-8 bytes are copied. This
-		/// matches only while every character encodes to one byte; for other text BlockCopy copies
-		/// too few bytes.
+		/// The prefix holds the UTF-8 byte count, and exactly that many bytes are copied, as the
+		/// reader expects.
 		/// </summary>
 		public void Write(string value)
 		{
-			ushort length = (ushort)value.Length;
+			ushort length = (ushort)Encoding.UTF8.GetByteCount(value);
 			Write(length);
 			Buffer.BlockCopy(Encoding.UTF8.GetBytes(value), 0, m_Buff, m_Position, length);
 			m_Position += length;
