@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 #region 공용 함수
 
@@ -63,16 +64,31 @@ public class Util
 		}
     }
 
+	// Each value draws one random key the first time it is compared in a frame, so a sort using
+	// this compares consistently and yields an even shuffle, and a sort in a later frame a new one.
+	static Dictionary<int, float> sortKeys = new Dictionary<int, float>();
+	static int sortFrame = -1;
+
+	static float SortKey(int value)
+	{
+		if (sortFrame != Time.frameCount)
+		{
+			sortKeys.Clear();
+			sortFrame = Time.frameCount;
+		}
+		if (!sortKeys.ContainsKey(value))
+			sortKeys[value] = UnityEngine.Random.Range(0f, 1f);
+		return sortKeys[value];
+	}
+
 	public static int CardListSort(CardListData a, CardListData b)
 	{
-		// Range with int bounds excludes the upper bound, so distinct entries compare as -1, 0 or
-		// 1 at random and a sort using this yields a shuffled order.
-		return a.Index == b.Index ? 0 : UnityEngine.Random.Range(-1, 2);
+		return a.Index == b.Index ? 0 : SortKey(a.Index).CompareTo(SortKey(b.Index));
 	}
 
 	public static int CardListSort(int a, int b)
 	{
-		return a == b ? 0 : UnityEngine.Random.Range(-1, 2);
+		return a == b ? 0 : SortKey(a).CompareTo(SortKey(b));
 	}
 
 	/// <summary>

@@ -102,6 +102,7 @@ public class SystemTests
         cards.Sort(Util.CardListSort);
         Assert.NotEqual(Enumerable.Range(1, 56), cards.Select(c => c.Index));
         Assert.Equal(Enumerable.Range(1, 56), cards.Select(c => c.Index).OrderBy(i => i));
+        Assert.All(cards.Zip(cards.Skip(1)), pair => Assert.True(Util.CardListSort(pair.First, pair.Second) <= 0));
 
         Assert.Equal("6rmA", Util.SendString("김"));
         Assert.Equal("김 Kim", Util.ReceiveString(Util.SendString("김 Kim")));

@@ -45,6 +45,11 @@ namespace UnityEngine
         {
             get { return EngineHost.deltaTime; }
         }
+
+        public static int frameCount
+        {
+            get { return EngineHost.frame; }
+        }
     }
 
     public static class Input
