@@ -18,7 +18,7 @@ public class FxManager : Singleton<FxManager>
             FxResourceList.Add(fxName, obj);
         }
 
-        GameObject fx = Instantiate(FxResourceList[fxName]) as GameObject;
+        GameObject fx = FxResourceList[fxName] == null ? null : Instantiate(FxResourceList[fxName]) as GameObject;
 
         if (fx == null)
         {

@@ -110,9 +110,10 @@ public class PlayerPanel : MonoBehaviour
     public void CardOpen(int index)
     {
         // Only one face-up card is kept as PrevOpenCard; a card still waiting to be handed over is
-        // dropped before the new one is made.
+        // dropped, and its hand-over stopped, before the new one is made.
         if (PrevOpenCard != null)
         {
+            StopCoroutine("OpenCardChange");
             Destroy(PrevOpenCard);
             PrevOpenCard = null;
         }

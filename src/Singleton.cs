@@ -31,7 +31,7 @@ public class Singleton<T> : MonoBehaviour
     }
   }
 
-  protected virtual void OnDestory()
+  protected virtual void OnDestroy()
   {
     instance_ = null;
   }

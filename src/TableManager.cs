@@ -44,7 +44,7 @@ public class TableManager : Singleton<TableManager>
 	{
 	}
 
-	protected override void OnDestory()
+	protected override void OnDestroy()
 	{
 		if (bannerView != null)
 		{
@@ -290,7 +290,9 @@ public class TableManager : Singleton<TableManager>
 				}
 			});
 		}
-		StartCoroutine(LoadingBoxHide());
+		// Started by name so that a retry replaces the waiting coroutine instead of adding one.
+		StopCoroutine("LoadingBoxHide");
+		StartCoroutine("LoadingBoxHide");
 	}
 	
 	IEnumerator LoadingBoxHide()
