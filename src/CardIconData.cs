@@ -14,13 +14,13 @@ public class CardIconData
   {
     Index = node["Index"].AsInt;
     // Throws if OpenPoint is not a whole number; it is parsed from text, not read with AsLong.
-    OpenPoint = long.Parse((string)node["OpenPoint"]);
+    OpenPoint = long.Parse(node["OpenPoint"]);
     BonusPercent = node["BonusPercent"].AsInt;
     CardBack = node["CardBack"].Value;
     // Reads IconType1 to IconType4 into keys 1 to 4.
     for (int i = 1; i < 5; i++)
     {
-      IconTypeList.Add(i, (string)node[string.Format("IconType{0}", i)]);
+      IconTypeList.Add(i, node[string.Format("IconType{0}", i)]);
     }
   }
 }
@@ -48,7 +48,7 @@ public class IconPosData
   {
     Index = node["Index"].AsInt;
     // Colon-separated list, e.g. "3:7:12" gives [3, 7, 12]; an empty part throws.
-    string posIndex = (string)node["PosIndex"];
+    string posIndex = node["PosIndex"];
     var posList = posIndex.Split(':');
     for (int i = 0; i < posList.Length; i++)
     {

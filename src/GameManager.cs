@@ -208,7 +208,7 @@ public class GameManager : Singleton<GameManager>
         {
             for (int j = 0; j < PlayerCount; j++)
             {
-                cardObj = Singleton<ResourceManager>.Instance.Load("Prefab/Card") as GameObject;
+                cardObj = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
                 if (cardObj)
                 {
                     cardObj.transform.parent = Singleton<GameManager>.Instance.StartCardPos;

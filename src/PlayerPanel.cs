@@ -118,7 +118,7 @@ public class PlayerPanel : MonoBehaviour
             PrevOpenCard = null;
         }
 
-        PrevOpenCard = Singleton<ResourceManager>.Instance.Load("Prefab/Card") as GameObject;
+        PrevOpenCard = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
         PrevOpenCard.transform.parent = OpenCardPos;
         PrevOpenCard.transform.position = CardListPos.position;
         PrevOpenCard.transform.localScale = Vector3.one * 0.85f;
@@ -164,7 +164,7 @@ public class PlayerPanel : MonoBehaviour
     private void CardMove(Transform startPos)
     {
         GameObject card = null;
-        card = Singleton<ResourceManager>.Instance.Load("Prefab/Card") as GameObject;
+        card = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
 
         card.transform.parent = CardListPos;
         card.transform.position = startPos.position;
@@ -236,7 +236,7 @@ public class PlayerPanel : MonoBehaviour
                 continue;
             }
 
-            card = Singleton<ResourceManager>.Instance.Load("Prefab/Card") as GameObject;
+            card = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
 
             card.transform.parent = CardListPos;
             card.transform.localPosition = Vector3.zero;

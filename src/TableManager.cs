@@ -31,7 +31,7 @@ public class TableManager : Singleton<TableManager>
 	{
 		DontDestroyOnLoad(this);
 		Application.targetFrameRate = 60;
-		Screen.sleepTimeout = (int)UnityEngine.SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		// The string table is handed to NGUI Localization as CSV; the others are parsed as JSON
 		// arrays.
 		TableLoad(FileLoad("Table/CardIconTable"), TableType.CARD_ICON);

@@ -41,7 +41,7 @@ namespace SNetwork
 
         public void Read(ref byte value)
         {
-            value = (byte)m_Buff[m_Position];
+            value = m_Buff[m_Position];
             m_Position++;
         }
 
