@@ -30,16 +30,15 @@ public class GameManager : Singleton<GameManager>
     public UILabel TimeText;
 
     private int playerIndex;
+    /// <summary>
+    /// isAi is set once any seat is computer-controlled; only then does the client total symbols
+    /// and drive computer bell presses.
+    /// </summary>
     private bool isAi = false;
     [HideInInspector]
     public int RuleCount;
 
     private bool isBellState = false;
-    /// <summary>
-    /// isAi is set once any seat is computer-controlled; only then does the client total symbols
-    /// and drive computer bell presses.
-    /// </summary>
-    private static Dictionary<string, int> mg;
 
     [HideInInspector]
     public Dictionary<int, int> CardCheckList = new Dictionary<int, int>();
