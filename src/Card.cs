@@ -16,8 +16,7 @@ public class Card : MonoBehaviour
 	// Use this for initialization
 	public void Awake () 
 	{
-		var bgName = Singleton<TableManager>.Instance.CardIconTable[ Singleton<UserInfoManager>.Instance.CardIndex ].CardBack;
-		BgImage.spriteName = bgName;
+		BgImage.spriteName = Singleton<TableManager>.Instance.CardIconTable[ Singleton<UserInfoManager>.Instance.CardIndex ].CardBack;
 	}
 	
 	public void SetCardImage( int cardIndex , int openCount )

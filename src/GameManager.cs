@@ -199,7 +199,6 @@ public class GameManager : Singleton<GameManager>
     IEnumerator SetPlayerCard(int cardCount)
     {
         Queue<GameObject> cardList = new Queue<GameObject>();
-        GameObject cardObj;
 
         // All cards are made up front in dealing order, so each round dequeues one per seat in
         // seat order.
@@ -207,7 +206,7 @@ public class GameManager : Singleton<GameManager>
         {
             for (int j = 0; j < PlayerCount; j++)
             {
-                cardObj = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
+                GameObject cardObj = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
                 if (cardObj)
                 {
                     cardObj.transform.parent = Singleton<GameManager>.Instance.StartCardPos;

@@ -163,8 +163,7 @@ public class PlayerPanel : MonoBehaviour
     /// </summary>
     private void CardMove(Transform startPos)
     {
-        GameObject card = null;
-        card = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
+        GameObject card = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
 
         card.transform.parent = CardListPos;
         card.transform.position = startPos.position;
@@ -225,8 +224,6 @@ public class PlayerPanel : MonoBehaviour
 
     public void BellFail(List<report_hit_bell_info_from_server.card_count> cardCountList)
     {
-        GameObject card = null;
-
         for (int i = 0; i < cardCountList.Count; i++)
         {
             // A failed ring pays one card to each other seat that has not dropped; m_UserIndex is
@@ -236,7 +233,7 @@ public class PlayerPanel : MonoBehaviour
                 continue;
             }
 
-            card = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
+            GameObject card = Singleton<ResourceManager>.Instance.Load("Prefab/Card");
 
             card.transform.parent = CardListPos;
             card.transform.localPosition = Vector3.zero;
@@ -302,10 +299,9 @@ public class PlayerPanel : MonoBehaviour
     /// </summary>
     private bool RuleCountRange()
     {
-        int count = 0;
         foreach (int cardCount in Singleton<GameManager>.Instance.CardCheckList.Values)
         {
-            count = Singleton<GameManager>.Instance.RuleCount - cardCount;
+            int count = Singleton<GameManager>.Instance.RuleCount - cardCount;
 
             if (Mathf.Abs(count) == 1)
             {

@@ -18,8 +18,6 @@ public class ResourceManager : Singleton<ResourceManager>
 
 	public GameObject Load(string objName)
 	{
-        GameObject obj = null;
-
         // A failed load caches null too, so the same path is not loaded again later.
         if (!ResourceList.ContainsKey(objName))
         {
@@ -27,9 +25,7 @@ public class ResourceManager : Singleton<ResourceManager>
             ResourceList.Add(objName, objPrefab);
         }
 
-        obj = Instantiate(ResourceList[objName]) as GameObject;
-
-        return obj;
+        return Instantiate(ResourceList[objName]) as GameObject;
 	}
 
     public Object ResourceLoad(string resourceName)

@@ -117,8 +117,7 @@ public class TableManager : Singleton<TableManager>
 	
 	TextAsset FileLoad(string fileName)
 	{
-		TextAsset textAsset = Resources.Load(fileName) as TextAsset;
-		return textAsset;
+		return Resources.Load(fileName) as TextAsset;
 	}
 
 	public void InitBanner()
