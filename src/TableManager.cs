@@ -186,9 +186,9 @@ public class TableManager : Singleton<TableManager>
 			}
 			else if (Application.loadedLevelName == "Lobby")
 			{
-				// Panel 0 counts as the lobby root: back there asks to quit, elsewhere it returns
-				// to the main panel.
-				if (LobbyManager.Instance.PanelList[0].activeInHierarchy)
+				// The game type panel is the lobby root: back there asks to quit, elsewhere it
+				// returns to the main panel.
+				if (LobbyManager.Instance.PanelList[(int)Panel.GameType].activeInHierarchy)
 				{
 					Util.ShowMessageBox(eMessageBoxType.TwoBtnBox, Localization.Get("25"), null, GameQuit);
 					MessageBox.Instance_.OneBtnText.text = Localization.Get("27");
