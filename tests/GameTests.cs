@@ -17,7 +17,7 @@ public class GameTests
         return place.gameObject.GetComponentsInChildren<Card>(true).Length;
     }
 
-    // Job 13: a room against the computer fills its seats and starts by itself.
+    // A room against the computer fills its seats and starts by itself.
     [Fact]
     public void ComputerGameFillsTheSeatsAndStarts()
     {
@@ -30,7 +30,7 @@ public class GameTests
         Assert.False(play.Shows("StartBtn"));
     }
 
-    // Job 17: seats with names, the own one yellow, Start for the first player; joins and leaves.
+    // Seats with names, the own one yellow, Start for the first player; joins and leaves.
     [Fact]
     public void SeatsFollowPlayersComingAndGoing()
     {
@@ -56,7 +56,7 @@ public class GameTests
         Assert.True(play.Shows("Name \"Rival\""));
     }
 
-    // Jobs 17 and 18: a seat left before the start gets no cards, and the first seat still in play
+    // A seat left before the start gets no cards, and the first seat still in play
     // drives the computer seat that a leaving player leaves behind.
     [Fact]
     public void EmptySeatIsSkipped()
@@ -80,7 +80,7 @@ public class GameTests
         Assert.True(play.Until(() => play.Shows("FX_O_Ch")));
     }
 
-    // Job 18: the timer runs from 3:00 down to 0:0; each seat is dealt its cards; the start effect.
+    // The timer runs from 3:00 down to 0:0; each seat is dealt its cards; the start effect.
     [Fact]
     public void StartDealsTheCardsAndRunsTheTimer()
     {
@@ -91,7 +91,7 @@ public class GameTests
         Assert.True(play.Shows("Clock [timer 0.00]\n        Time \"0:0\""));
     }
 
-    // Job 19: a flip shows the seat's card with the design's icons in their slots, over the last one.
+    // A flip shows the seat's card with the design's icons in their slots, over the last one.
     [Fact]
     public void FlipShowsTheCardFaceOverTheLastOne()
     {
@@ -112,7 +112,7 @@ public class GameTests
         Assert.Equal("card1_banana", Seat(2).OpenCardPos.gameObject.GetComponentsInChildren<UISprite>(false).Last().spriteName);
     }
 
-    // Job 20: one ring per flip; a right ring collects the face-up cards, a wrong one pays each seat.
+    // One ring per flip; a right ring collects the face-up cards, a wrong one pays each seat.
     // Among players only, so that no computer seat rings too.
     [Fact]
     public void BellCollectsOrPays()
@@ -140,7 +140,7 @@ public class GameTests
         Assert.True(play.Shows("FX_X_All") && play.Shows("FX_X_Ch"));
     }
 
-    // Job 21: the client totals the newest cards and a computer seat rings when one fruit makes the
+    // The client totals the newest cards and a computer seat rings when one fruit makes the
     // rule. A computer seat left with no face-up card may ring late, and pays each other seat a card.
     [Fact]
     public void ComputerSeatRingsOnTheRuleCount()
@@ -180,7 +180,7 @@ public class GameTests
         Assert.True(play.Until(() => GameManager.Instance.CardCheckList.Values.Sum() == 2));
     }
 
-    // Job 22: counts, redistribution, a dropped seat, and the local player's drop against the computer.
+    // Counts, redistribution, a dropped seat, and the local player's drop against the computer.
     [Fact]
     public void CountsRedistributeAndDrops()
     {
@@ -197,7 +197,7 @@ public class GameTests
         Assert.True(play.Shows("FX_Lose"));
     }
 
-    // Job 23: the result with its effect and reward; back to the lobby through the interstitial.
+    // The result with its effect and reward; back to the lobby through the interstitial.
     [Fact]
     public void ResultShowsTheRewardAndReturnsToTheLobby()
     {
@@ -210,7 +210,7 @@ public class GameTests
         Assert.Contains("[ad] interstitial interstitial-unit-stand-in", play.Out.ToString());
     }
 
-    // Job 24: the emoticon goes to the room and shows on the sender's seat for 2 seconds.
+    // The emoticon goes to the room and shows on the sender's seat for 2 seconds.
     [Fact]
     public void EmoticonShowsOnTheSendersSeat()
     {
@@ -223,7 +223,7 @@ public class GameTests
         Assert.False(play.Shows("f_user_face_3"));
     }
 
-    // Job 25: leaving the room goes back to the lobby through the interstitial.
+    // Leaving the room goes back to the lobby through the interstitial.
     [Fact]
     public void LeavingTheRoomGoesBackToTheLobby()
     {

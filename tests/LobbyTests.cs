@@ -6,7 +6,7 @@ using Xunit;
 
 public class LobbyTests
 {
-    // Job 6: name, points, record and grade ring; a signed-in player's weekly score is reported.
+    // Name, points, record and grade ring; a signed-in player's weekly score is reported.
     [Fact]
     public void LobbyShowsTheUsersInfo()
     {
@@ -24,7 +24,7 @@ public class LobbyTests
         }
     }
 
-    // Job 7: the weekly figures, then the leaderboard, or box 57 for a player not signed in.
+    // The weekly figures, then the leaderboard, or box 57 for a player not signed in.
     [Fact]
     public void LeaderboardShowsTheWeekAndNeedsSignIn()
     {
@@ -44,7 +44,7 @@ public class LobbyTests
         Assert.Contains("Social.ShowLeaderboardUI", play.Out.ToString());
     }
 
-    // Job 8: sound off and on, a language button, and linking the guest to a platform account.
+    // Sound off and on, a language button, and linking the guest to a platform account.
     [Fact]
     public void OptionsSwitchSoundLanguageAndLinkTheAccount()
     {
@@ -71,7 +71,7 @@ public class LobbyTests
         Assert.True(play.Shows("UserID \"계정: player-1\""));
     }
 
-    // Job 9: the tutorial's pages in turn on the first lobby, and never again.
+    // The tutorial's pages in turn on the first lobby, and never again.
     [Fact]
     public void TutorialShowsItsPagesOnce()
     {
@@ -87,7 +87,7 @@ public class LobbyTests
         Assert.True(play.Shows("LobbyManager") && !play.Shows("Tutorial"));
     }
 
-    // Job 10: rooms with decoded names, players and bonus; an empty list; scrolling past the views.
+    // Rooms with decoded names, players and bonus; an empty list; scrolling past the views.
     [Fact]
     public void RoomListShowsAndScrollsTheRooms()
     {
@@ -107,7 +107,7 @@ public class LobbyTests
         Assert.True(play.Shows("방 12"));
     }
 
-    // Job 11: joining a listed room opens the Game scene; a room gone meanwhile gives the server's text.
+    // Joining a listed room opens the Game scene; a room gone meanwhile gives the server's text.
     [Fact]
     public void JoiningARoomOpensTheGameOrTellsWhyNot()
     {
@@ -127,7 +127,7 @@ public class LobbyTests
         Assert.Equal(2, UserInfoManager.Instance.RoomIndex);
     }
 
-    // Job 12: the saved choices come back, owned designs are listed, and a room with a random name is made.
+    // The saved choices come back, owned designs are listed, and a room with a random name is made.
     [Fact]
     public void MakeRoomRestoresTheChoicesAndOpensTheGame()
     {
@@ -187,7 +187,7 @@ public class LobbyTests
         Assert.Equal(3, PlayerPrefs.GetInt("playerCount"));
     }
 
-    // Jobs 14 and 15: the shop lists unowned designs with their price; only the next one is sold,
+    // The shop lists unowned designs with their price; only the next one is sold,
     // for points the player has.
     [Fact]
     public void CardShopSellsTheNextDesignForPoints()
@@ -224,7 +224,7 @@ public class LobbyTests
         Assert.Equal(1000, UserInfoManager.Instance.GamePoint);
     }
 
-    // Job 16: back buttons and the escape key in the lobby and in a game.
+    // Back buttons and the escape key in the lobby and in a game.
     [Fact]
     public void BackAndEscapeGoWhereTheyShould()
     {

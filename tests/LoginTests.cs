@@ -4,7 +4,7 @@ using Xunit;
 
 public class LoginTests
 {
-    // Job 1: the version is accepted, the ad unit ids stored, and the banner loads as the logo goes.
+    // The version is accepted, the ad unit ids stored, and the banner loads as the logo goes.
     [Fact]
     public void ConnectsAndStoresTheSystemInfo()
     {
@@ -15,7 +15,7 @@ public class LoginTests
         Assert.Contains("[ad] banner banner-unit-stand-in", play.Out.ToString());
     }
 
-    // Job 1, error paths: a server that refuses the version, and no connection possible.
+    // Error paths: a server that refuses the version, and no connection possible.
     [Fact]
     public void AnOldVersionOrNoServerEndsInABoxThatQuits()
     {
@@ -33,7 +33,7 @@ public class LoginTests
         Assert.True(EngineHost.QuitRequested);
     }
 
-    // Job 2: the language panel on a first launch; the choice is stored, shown and kept.
+    // The language panel on a first launch; the choice is stored, shown and kept.
     [Fact]
     public void FirstLaunchAsksForTheLanguageOnce()
     {
@@ -48,7 +48,7 @@ public class LoginTests
         Assert.False(play.Shows("LanguagePanel"));
     }
 
-    // Job 3: a confirmed guest login keeps the server's id; the lobby opens only after the reply.
+    // A confirmed guest login keeps the server's id; the lobby opens only after the reply.
     [Fact]
     public void GuestLoginConfirmsThenOpensTheLobby()
     {
@@ -69,7 +69,7 @@ public class LoginTests
         Assert.True(play.Until(() => play.Shows("Name \"Guest\"")));
     }
 
-    // Job 4: a later start logs in again with the stored guest id, or through the platform.
+    // A later start logs in again with the stored guest id, or through the platform.
     [Fact]
     public void LaterStartsLogInByThemselves()
     {
@@ -90,7 +90,7 @@ public class LoginTests
         Assert.NotEqual(guest, UserInfoManager.Instance.Guid);
     }
 
-    // Job 5: the platform login with an account; without one the login panel comes back.
+    // The platform login with an account; without one the login panel comes back.
     [Fact]
     public void PlatformSignInLogsInOrShowsThePanelAgain()
     {

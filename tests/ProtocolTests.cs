@@ -9,7 +9,7 @@ using Xunit;
 
 public class ProtocolTests
 {
-    // Job 30: every message reads back what the other side wrote, big-endian, lists with counts.
+    // Every message reads back what the other side wrote, big-endian, lists with counts.
     [Fact]
     public void EveryMessageReadsBackWhatWasWritten()
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 public class SystemTests
 {
-    // Job 26: type 1 pops up; other notices show in a box, each queued one in its turn.
+    // Type 1 pops up; other notices show in a box, each queued one in its turn.
     [Fact]
     public void NoticesShowInTurn()
     {
@@ -24,7 +24,7 @@ public class SystemTests
         Assert.False(play.Shows("Messagebox_game_notice"));
     }
 
-    // Job 27: a lost connection's box logs in again behind a loading box and returns to the lobby.
+    // A lost connection's box logs in again behind a loading box and returns to the lobby.
     [Fact]
     public void LostConnectionLogsInAgain()
     {
@@ -39,7 +39,7 @@ public class SystemTests
         Assert.Equal(guid, UserInfoManager.Instance.Guid);
     }
 
-    // Job 28: a sound event plays its clip on its own event only, and not with sound off.
+    // A sound event plays its clip on its own event only, and not with sound off.
     [Fact]
     public void SoundEventsPlayOnTheirEvent()
     {
@@ -63,7 +63,7 @@ public class SystemTests
         Assert.Equal(4, Played());
     }
 
-    // Job 29: an effect is loaded once and placed at, or attached to, its target; a missing one is an error.
+    // An effect is loaded once and placed at, or attached to, its target; a missing one is an error.
     [Fact]
     public void EffectsArePlacedAtTheirTarget()
     {
@@ -83,7 +83,7 @@ public class SystemTests
         Assert.Null(FxManager.Instance.FxPlay("FX_Win"));
     }
 
-    // Job 31: Util's helpers.
+    // Util's helpers.
     [Fact]
     public void UtilHelpersDoTheirWork()
     {
